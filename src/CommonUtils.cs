@@ -2903,11 +2903,10 @@ namespace TriggerAction.CommonHelpers {
             }
 
             try {
-                // The folder is copied and then the source is deleted. CopyDirectory skips files
-                // it cannot copy, and Directory.Delete without recursion throws if oldName is not
-                // empty.
+                // The folder is copied and then the source is deleted with its contents.
+                // CopyDirectory skips files it cannot copy.
                 CopyDirectory(oldName, newName, true);
-                Directory.Delete(oldName);
+                Directory.Delete(oldName, true);
             }
             catch {
                 // On failure, the folder at oldName, which may be the temporary path, is moved
@@ -3081,10 +3080,9 @@ namespace TriggerAction.CommonHelpers {
         public static string TrimEndLabelText(string input) {
             string ret = input;
             if (!String.IsNullOrEmpty(ret)) {
-                // Both the ASCII colon and the full-width colon are trimmed before whitespace. For
-                // example "Name: " is only whitespace-trimmed to "Name:", while "Name :" gives
-                // "Name".
-                ret = ret.TrimEnd(':', '：');
+                // Whitespace is trimmed before and after the ASCII and full-width colons, so
+                // "Name: ", "Name :" and "名前：" give "Name", "Name" and "名前".
+                ret = SafeTrim(ret).TrimEnd(':', '：');
                 ret = SafeTrim(ret);
             }
             return ret;

@@ -176,6 +176,7 @@ namespace TriggerAction.CommonHelpers
                 // A new section is appended after all existing sections.
                 section = new OrderedDictionary();
                 _iniData.Add(sectionName, section);
+                _keyList.Add(sectionName);
             }
             else
             {
