@@ -2606,8 +2606,9 @@ namespace TriggerAction.CommonHelpers {
             // Both separator kinds are unified, so "C:/a" and "C:\a\b" compare equally.
             baseDir = baseDir.Replace(Path.AltDirectorySeparatorChar, Path.DirectorySeparatorChar);
             subDir = subDir.Replace(Path.AltDirectorySeparatorChar, Path.DirectorySeparatorChar);
-            // This is a plain, case-sensitive string prefix test on the normalized paths.
-            return subDir.StartsWith(baseDir);
+            // This is a case-sensitive prefix test on the normalized paths that ends at a separator,
+            // so "/a/bc" is not under "/a/b".
+            return (subDir + Path.DirectorySeparatorChar).StartsWith(baseDir.TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar);
         }
 
         /// <summary>
@@ -2734,10 +2735,10 @@ namespace TriggerAction.CommonHelpers {
                 return path;
             }
 
-            // The prefix test ignores case, but the cut length comes from DirectoryInfo.FullName.
+            // The folder test ignores case, but the cut length comes from DirectoryInfo.FullName.
             // rootPath must therefore be absolute and written the same way as the start of path,
             // or the cut lands in the wrong place.
-            if (path.ToUpper().StartsWith(rootPath.ToUpper())) {
+            if (IsSubDir(rootPath.ToUpper(), path.ToUpper())) {
                 var di = new DirectoryInfo(rootPath);
                 int rootPathLen = di.FullName.Length;
                 var relativePath = CommonUtils.SafeSubstring(path, rootPathLen);
@@ -2909,9 +2910,9 @@ namespace TriggerAction.CommonHelpers {
                 Directory.Delete(oldName, true);
             }
             catch {
-                // On failure, the folder at oldName, which may be the temporary path, is moved
-                // back to the original path, and then the exception is rethrown.
-                MoveDirectory(oldName, old);
+                // On failure, a folder at the temporary path is moved back to the original path,
+                // and then the exception is rethrown.
+                if (oldName != old) MoveDirectory(oldName, old);
                 throw;
             }
         }
@@ -3006,7 +3007,7 @@ namespace TriggerAction.CommonHelpers {
                 w32 = ex.InnerException as Win32Exception;
             }
             if (w32 != null) {
-                return w32.ErrorCode;
+                return w32.NativeErrorCode;
             }
             // Any exception without a Win32Exception at those two levels gets this fixed code.
             return unchecked((int)0x80881001);

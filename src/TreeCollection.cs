@@ -677,8 +677,8 @@ namespace TriggerAction.CommonHelpers
             {
                 if (keys.Length == 1)
                 {
-                    // Returns one entry per matching child, so duplicates repeat the key.
-                    return targets.Select(x => x.Key).ToList();
+                    // Returns the subkeys under every matching child, so duplicates add theirs in turn.
+                    return targets.SelectMany(x => x.SubKeys).ToList();
                 }
                 else
                 {
@@ -868,9 +868,8 @@ namespace TriggerAction.CommonHelpers
                             // matches when every subkey it does hold has an equal value.
                             if (null != obj[subkey])
                             {
-                                // If item holds a null value for a subkey obj sets, Equals is
-                                // called on null and throws.
-                                if (!item[subkey].Equals(obj[subkey]))
+                                // A null value in item for a subkey obj sets counts as unequal.
+                                if (!Equals(item[subkey], obj[subkey]))
                                 {
                                     flag_tmp = false;
                                     break;

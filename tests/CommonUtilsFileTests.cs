@@ -48,9 +48,11 @@ namespace TriggerAction.CommonHelpers.Tests {
             Assert.True(CommonUtils.IsSubDir("/a/b/", "/a/b/c"));
             Assert.False(CommonUtils.IsSubDir("/a/b/", "/a/bc"));
             Assert.False(CommonUtils.IsSubDir("/a/b", "/a/c"));
+            Assert.False(CommonUtils.IsSubDir("/a/b", "/a/bc"));
             Assert.False(CommonUtils.IsSubDir("", "/a"));
             Assert.Equal("sub/f.txt", CommonUtils.GetPathFromRootPath("/root/sub/f.txt", "/root"));
             Assert.Equal("/other/f.txt", CommonUtils.GetPathFromRootPath("/other/f.txt", "/root"));
+            Assert.Equal("/root2/f.txt", CommonUtils.GetPathFromRootPath("/root2/f.txt", "/root"));
             Assert.Equal("b/c d.txt", CommonUtils.MakeRelativePath("/a/b/c d.txt", "/a"));
             Assert.Equal("../e/f.txt", CommonUtils.MakeRelativePath("/a/e/f.txt", "/a/b/"));
             Assert.Equal("/r/f.txt", CommonUtils.GetFullPath("f.txt", "/r"));
@@ -116,6 +118,10 @@ namespace TriggerAction.CommonHelpers.Tests {
 
                 Assert.Equal(new[] { tmp.PathOf("DIR"), tmp.PathOf("fold2") }, Directory.GetDirectories(tmp.Root).OrderBy(x => x));
                 Assert.Equal("h", File.ReadAllText(tmp.PathOf("DIR/h.txt")));
+
+                File.WriteAllText(tmp.PathOf("file"), "");
+                Assert.Throws<IOException>(() => CommonUtils.RenameFolder(tmp.PathOf("fold2"), tmp.PathOf("file/sub")));
+                Assert.Equal("g", File.ReadAllText(tmp.PathOf("fold2/g.txt")));
             }
         }
 
@@ -143,9 +149,9 @@ namespace TriggerAction.CommonHelpers.Tests {
         public void ErrorCodesComeFromWin32ExceptionOrTheFixedCode() {
             var w32 = new Win32Exception(5);
 
-            Assert.Equal(w32.ErrorCode, CommonUtils.GetErrorCode(w32));
-            Assert.Equal(w32.ErrorCode, CommonUtils.GetErrorCode(new Exception("outer", w32)));
-            Assert.Equal(w32.ErrorCode.ToString("X8"), CommonUtils.GetErrorCodeHex(w32));
+            Assert.Equal(5, CommonUtils.GetErrorCode(w32));
+            Assert.Equal(5, CommonUtils.GetErrorCode(new Exception("outer", w32)));
+            Assert.Equal("00000005", CommonUtils.GetErrorCodeHex(w32));
             Assert.Equal(unchecked((int)0x80881001), CommonUtils.GetErrorCode(new IOException()));
             Assert.Equal("80881001", CommonUtils.GetErrorCodeHex(new IOException()));
             Assert.Equal("0000001A", CommonUtils.GetErrorCodeHex(0x1Au));

@@ -73,7 +73,7 @@ namespace TriggerAction.CommonHelpers.Tests
             Assert.Equal("1", tree["a.x"]);
             Assert.Equal(new[] { "1", "2" }, tree.GetCollection("a.x"));
             Assert.Equal(new[] { "1", "2" }, tree.GetValueCollection("a.x"));
-            Assert.Equal(new[] { "x", "x" }, tree.GetKeyCollection("a.x"));
+            Assert.Equal(new[] { "x", "x", "y" }, tree.GetKeyCollection("a"));
             Assert.Null(tree.GetCollection("a.none"));
             Assert.Equal(new[] { "a", "b" }, tree.SubKeys);
             Assert.Equal(2, tree.Count());
@@ -98,6 +98,10 @@ namespace TriggerAction.CommonHelpers.Tests
             Assert.False(tree.Contains(other));
             Assert.False(tree.Contains(new TreeCollection<string>("c", null)));
             Assert.False(tree.Contains(null));
+            tree.Add("c.k");
+            var keyed = new TreeCollection<string>("c", null);
+            keyed.Add("k", "v");
+            Assert.False(tree.Contains(keyed));
         }
 
         [Fact]
