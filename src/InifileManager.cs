@@ -20,7 +20,7 @@ namespace TriggerAction.CommonHelpers
         /// The whole line must be the bracketed name, with no surrounding whitespace. The name
         /// inside is not trimmed.
         /// </summary>
-        private static readonly Regex SECTIOIN_PATTERN = new Regex(@"^\[(.*)\]$");
+        private static readonly Regex SECTION_PATTERN = new Regex(@"^\[(.*)\]$");
 
         private string m_path;
         private Encoding m_encoding;
@@ -77,7 +77,7 @@ namespace TriggerAction.CommonHelpers
                 // 行がnullになるまで読み込む
                 while ((line = sr.ReadLine()) != null)
                 {
-                    Match m = SECTIOIN_PATTERN.Match(line);
+                    Match m = SECTION_PATTERN.Match(line);
                     if (m.Success)
                     {
                         // セクション定義だった場合
