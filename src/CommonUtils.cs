@@ -1780,8 +1780,7 @@ namespace TriggerAction.CommonHelpers {
             T[,] ret = new T[ySize, xSize];
             for (int x = 0; x < xSize; x++) {
                 for (int y = 0; y < ySize; y++) {
-                    T temp = jagArray.ElementAt(x).ElementAt(y);
-                    ret[y, x] = temp;
+                    ret[y, x] = jagArray.ElementAt(x).ElementAt(y);
                 }
             }
             return ret;
@@ -2512,8 +2511,7 @@ namespace TriggerAction.CommonHelpers {
             // The 16 bytes of a new Guid are split into two 8-byte chunks. Each chunk is folded
             // big-endian into a ulong and encoded separately, so the ID is always two encoded
             // chunks, 26 characters in total.
-            var guid = new Guid();
-            guid = Guid.NewGuid();
+            var guid = Guid.NewGuid();
             var guidByte = guid.ToByteArray();
             var ret = new StringBuilder();
 
