@@ -2670,7 +2670,7 @@ namespace TriggerAction.CommonHelpers {
             }
         }
 
-        private static readonly Regex m_fileFormat = new Regex(@"^([0-9]+)(B|KB|MB|GB)$");
+        private static readonly Regex m_sizeFormat = new Regex(@"^([0-9]+)(B|KB|MB|GB)$");
 
         /// <summary>
         /// 文字列で指定したフォーマットのサイズからバイト数に変換する
@@ -2683,7 +2683,7 @@ namespace TriggerAction.CommonHelpers {
             // match exactly, such as "10 KB", "10kb" or "1.5MB", gives 0.
             long ret = 0;
             if (input != null) {
-                var mc = m_fileFormat.Matches(input);
+                var mc = m_sizeFormat.Matches(input);
                 // The pattern is anchored, so at most one match exists. Group 1 is the number and
                 // group 2 is the unit.
                 if (mc != null && mc.Count == 1 && mc[0].Groups.Count == 3) {
