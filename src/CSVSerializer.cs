@@ -246,8 +246,7 @@ namespace TriggerAction.CommonHelpers
                     var sb = new StringBuilder();
                     for (int x = 0; x < data.GetLength(0); x++)
                     {
-                        string tmp = data[x, y];
-                        sb.Append(StringToCSVStringBuilder(tmp, false));
+                        sb.Append(StringToCSVStringBuilder(data[x, y], false));
                         sb.Append(",");
                     }
                     if (sb.Length > 0)
@@ -279,8 +278,7 @@ namespace TriggerAction.CommonHelpers
                     var sb = new StringBuilder();
                     for (int x = 0; x < inner.Count(); x++)
                     {
-                        string tmp = inner.ElementAt(x);
-                        sb.Append(StringToCSVStringBuilder(tmp, false));
+                        sb.Append(StringToCSVStringBuilder(inner.ElementAt(x), false));
                         sb.Append(",");
                     }
                     if (sb.Length > 0)
