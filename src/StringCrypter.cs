@@ -186,7 +186,7 @@ namespace TriggerAction.CommonHelpers
             using (Rfc2898DeriveBytes password = new Rfc2898DeriveBytes(passPhrase, saltStringBytes, DerivationIterations))
             {
                 // A 32-byte key gives a 256-bit Rijndael key.
-                byte[] keyBytes = password.GetBytes(256 / 8);
+                byte[] keyBytes = password.GetBytes(Keysize / 8);
                 using (RijndaelManaged symmetricKey = new RijndaelManaged())
                 {
                     // A 256-bit block is Rijndael, not standard AES, which fixes the block at 128
@@ -247,7 +247,7 @@ namespace TriggerAction.CommonHelpers
 
             using (Rfc2898DeriveBytes password = new Rfc2898DeriveBytes(passPhrase, saltStringBytes, DerivationIterations))
             {
-                byte[] keyBytes = password.GetBytes(256 / 8);
+                byte[] keyBytes = password.GetBytes(Keysize / 8);
                 using (RijndaelManaged symmetricKey = new RijndaelManaged())
                 {
                     symmetricKey.BlockSize = 256;
