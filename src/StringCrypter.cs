@@ -49,9 +49,7 @@ namespace TriggerAction.CommonHelpers
             char tmp = arr[0];
             arr[0] = arr[arr.Length - 1];
             arr[arr.Length - 1] = tmp;
-            string passBase_reverse = new string(arr);
-
-            return passBase_reverse;
+            return new string(arr);
         }
 
         // 
@@ -126,7 +124,7 @@ namespace TriggerAction.CommonHelpers
         {
             // A version string that does not parse is treated as 0, so the text is returned
             // without decrypting.
-            return Decrypt(cipherText, CommonHelpers.CommonUtils.SafeConvertStringToInt(version, 0));
+            return Decrypt(cipherText, CommonUtils.SafeConvertStringToInt(version, 0));
         }        
 
         // 
