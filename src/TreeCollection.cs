@@ -22,7 +22,7 @@ namespace TriggerAction.CommonHelpers
         
         // default constructor        
         // do not use "Value = default(T)" in this constructor without parameter.
-        // PropertyGrid include this class member will throw exceptionnull source.
+        // A PropertyGrid that includes this class as a member will throw a null source exception.
         public TreeCollection()
         {
             Data = new List<TreeCollection<T>>();
@@ -511,7 +511,7 @@ namespace TriggerAction.CommonHelpers
         /// <summary>
         /// PropertyGrid用。
         /// keyで指定したノードを削除し、Valueの値がvalueと同じノードも削除する。
-        /// パッケージ構造の場合は同名のノードが複数できるため削除するノードを絞り込むためComarableを判定して比較を行う。
+        /// パッケージ構造の場合は同名のノードが複数できるため削除するノードを絞り込むためIComparableを判定して比較を行う。
         /// 一致しても判定できない場合は型判定した上で比較を行う。
         /// </summary>
         /// <param name="key"></param>
@@ -771,8 +771,8 @@ namespace TriggerAction.CommonHelpers
 
         public void SortAll()
         {
-            // Keys are compared with string.CompareTo, which is culture-sensitive; a null Key on a
-            // or throws NullReferenceException, and a null Data throws as well.
+            // Keys are compared with string.CompareTo, which is culture-sensitive; a null Key can
+            // throw NullReferenceException, and a null Data throws as well.
             this.Data.Sort((a, b) => a.Key.CompareTo(b.Key));
             foreach (TreeCollection<T> tree in Data)
             {
