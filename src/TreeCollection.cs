@@ -36,8 +36,6 @@ namespace TriggerAction.CommonHelpers
 
         public TreeCollection(string key, char separator = '.') : this()
         {
-            // Already created by this(); this line replaces it with another empty list.
-            Data = new List<TreeCollection<T>>();
             Separator = separator;
 
             // SplitKey splits at most once, so "a.b.c" gives "a" and "b.c", and the rest is built
