@@ -440,11 +440,11 @@ namespace TriggerAction.CommonHelpers
                 {
                     Data = new List<TreeCollection<T>>();
                 }
-                TreeCollection<T> base_ = new TreeCollection<T>(paths[0], Separator);
-                Data.Add(base_);
+                TreeCollection<T> newBase = new TreeCollection<T>(paths[0], Separator);
+                Data.Add(newBase);
                 // Returns the new leaf so the caller can fill it; a duplicate key is still added
                 // as a separate node.
-                return base_;
+                return newBase;
             }
             else
             {
@@ -850,15 +850,15 @@ namespace TriggerAction.CommonHelpers
             // Only a direct child with obj.Key qualifies; deeper matches are not considered.
             if (0 <= SubKeys.IndexOf(obj.Key))
             {
-                var tc_list = Get(obj.Key);
-                var flag = false;
+                var candidates = Get(obj.Key);
+                var found = false;
 
-                if (null != tc_list)
+                if (null != candidates)
                 {
-                    foreach (var item in tc_list)
+                    foreach (var item in candidates)
                     {
                         var subkeys = item.SubKeys;
-                        var flag_tmp = true;
+                        var allEqual = true;
 
                         foreach (var subkey in subkeys)
                         {
@@ -869,22 +869,22 @@ namespace TriggerAction.CommonHelpers
                                 // A null value in item for a subkey obj sets counts as unequal.
                                 if (!Equals(item[subkey], obj[subkey]))
                                 {
-                                    flag_tmp = false;
+                                    allEqual = false;
                                     break;
                                 }
                             }
                         }
 
-                        if (flag_tmp)
+                        if (allEqual)
                         {
                             // One matching child with this key is enough to return true.
-                            flag = true;
+                            found = true;
                             break;
                         }
                     }
                 }
 
-                return flag;
+                return found;
             }
 
             return false;
