@@ -1819,9 +1819,9 @@ namespace TriggerAction.CommonHelpers {
         static private Regex m_hexPatternRegex = new Regex("^((0x|&H|&h)[0-9a-fA-F]+[.]?[0-9a-fA-F]*)$");
         //順番に検査される
         static private Tuple<string, Func<string, bool>>[] m_hexPatterns = new[] {
-            new Tuple<string,Func<string,bool>>("0x{0}",new Func<string, bool>(x=>x?.StartsWith("0x")==true)),
-            new Tuple<string,Func<string,bool>>("&H{0}",new Func<string, bool>(x=>x?.StartsWith("&H")==true)),
-            new Tuple<string,Func<string,bool>>("&h{0}",new Func<string, bool>(x=>x?.StartsWith("&h")==true)),
+            new Tuple<string,Func<string,bool>>("0x{0}",x=>x?.StartsWith("0x")==true),
+            new Tuple<string,Func<string,bool>>("&H{0}",x=>x?.StartsWith("&H")==true),
+            new Tuple<string,Func<string,bool>>("&h{0}",x=>x?.StartsWith("&h")==true),
         };
 
         /// <summary>
